@@ -38,12 +38,12 @@ namespace CertifGalvono.Model
         private string _Caption;
 
         /// <summary>
-        /// LoadSettings goes through the property setters, so Modified ends up true after
-        /// construction; Reload clears it afterwards.
+        /// LoadSettings goes through the property setters, which set Modified; Reload clears it
+        /// afterwards, so a new instance starts unmodified.
         /// </summary>
         public SettingsModel()
         {
-            LoadSettings();
+            Reload();
         }
         #region Properties
         public string Caption 

@@ -114,7 +114,7 @@ namespace CertifGalvono.ViewModel
       // Writes Image$.pdf as a side effect. The named field must exist in Template.pdf.
       PdfStamper stamper = new PdfStamper(reader,
           new FileStream(path_imag, FileMode.Create));
-      PdfArray array = stamper.AcroFields.GetFieldItem(fld).GetWidget(0).GetAsArray(PdfName.RECT);
+      PdfArray array = stamper.AcroFields.GetFieldItem(fld).GetWidget(0).GetAsArray(PdfName.Rect);
       // RECT holds lower-left x, lower-left y, upper-right x, upper-right y.
       iTextSharp.text.Rectangle rect = new iTextSharp.text.Rectangle(
           array.GetAsNumber(0).FloatValue, array.GetAsNumber(1).FloatValue,
@@ -191,32 +191,32 @@ namespace CertifGalvono.ViewModel
           if (tf == 0)
           {
             fnt = fntcaption;
-            size = _settings.FntCaptionSize;
+            size = (float)_settings.FntCaptionSize;
           }
           if (tf == 1)
           {
             fnt = fntdata;
-            size = _settings.FntDataSize;
+            size = (float)_settings.FntDataSize;
           }
           if (tf == 2)
           {
             fnt = fnttext;
-            size = _settings.FntTextSize;
+            size = (float)_settings.FntTextSize;
           }
           // Only the BaseFont is taken from fnt. The size comes from the settings, not the 12 used
           // when creating the font.
           af.SetFieldProperty(fld, "textfont", fnt.BaseFont, null);
           af.SetFieldProperty(fld, "textsize", size, null);
-          PdfArray array = af.GetFieldItem(fld).GetWidget(0).GetAsArray(PdfName.RECT);
+          PdfArray array = af.GetFieldItem(fld).GetWidget(0).GetAsArray(PdfName.Rect);
           if ((fld[0] == 'D') || (fld[0] == 'F'))
           {
             // Shifts each D* and F* field by the configured offsets. Both corners move, so the
             // field keeps its size. Example: [100, 700, 300, 720] with FLeft 3 and FTop 5 becomes
             // [97, 695, 297, 715]. A positive FTop moves the field down.
-            array.Set(1, new PdfNumber(array.GetAsNumber(1).FloatValue - _settings.FTop));
-            array.Set(0, new PdfNumber(array.GetAsNumber(0).FloatValue - _settings.FLeft));
-            array.Set(3, new PdfNumber(array.GetAsNumber(3).FloatValue - _settings.FTop));
-            array.Set(2, new PdfNumber(array.GetAsNumber(2).FloatValue - _settings.FLeft));
+            array[1] = new PdfNumber(array.GetAsNumber(1).FloatValue - _settings.FTop);
+            array[0] = new PdfNumber(array.GetAsNumber(0).FloatValue - _settings.FLeft);
+            array[3] = new PdfNumber(array.GetAsNumber(3).FloatValue - _settings.FTop);
+            array[2] = new PdfNumber(array.GetAsNumber(2).FloatValue - _settings.FLeft);
           }
 
           i++;
@@ -231,9 +231,9 @@ namespace CertifGalvono.ViewModel
       string[] sa;
       if (_dip.F1 != null)
       {
-        // Line k of the text goes to field F1#k. Only '\n' splits, so a "\r\n" ending leaves '\r'
-        // on each piece.
-        sa = _dip.F1.Split(cd);
+        // TokenizeFio puts each word of the full name on a line of its own; line k goes to field
+        // F1#k. Only '\n' splits, so a "\r\n" ending leaves '\r' on each piece.
+        sa = TokenizeFio(_dip.F1).Split(cd);
         if (sa != null)
         for (int k = 0; k < sa.Length; k++)
         {

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using CertifGalvono.MessageInfrastructure;
 using CertifGalvono.Model;
 using GalaSoft.MvvmLight;
-using GalaSoft.MvvmLight.Command;
+using GalaSoft.MvvmLight.CommandWpf;
 using GalaSoft.MvvmLight.Messaging;
 using System.Windows.Input;
 using System.Windows.Media;

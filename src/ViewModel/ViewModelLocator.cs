@@ -1,6 +1,6 @@
 using CertifGalvono.ViewModel;
 using CertifGalvono.Model;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using GalaSoft.MvvmLight.Ioc;
 
 namespace CertifGalvono.ViewModel

@@ -1,0 +1,8 @@
+using System.Windows;
+
+namespace CertifGalvono
+{
+    public partial class App : Application
+    {
+    }
+}
