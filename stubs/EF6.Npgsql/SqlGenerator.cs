@@ -89,12 +89,15 @@ namespace EF6.Npgsql
                     var limit = (DbLimitExpression)expression;
                     return Select(limit.Argument) + " LIMIT " + Scalar(limit.Limit);
                 case DbExpressionKind.GroupBy:
+                    // EF6 groups here only to count a whole input, so there are no keys.
                     var groupBy = (DbGroupByExpression)expression;
+                    if (groupBy.Keys.Count > 0)
+                    {
+                        break;
+                    }
                     var names = ((RowType)((CollectionType)groupBy.ResultType.EdmType).TypeUsage.EdmType).Properties;
-                    var columns = groupBy.Keys.Select(Scalar).Concat(groupBy.Aggregates.Select(Aggregate))
-                        .Select((column, i) => column + " AS " + Quote(names[i].Name));
-                    return "SELECT " + string.Join(", ", columns) + From(groupBy.Input.Expression, groupBy.Input.VariableName) +
-                        (groupBy.Keys.Count == 0 ? "" : " GROUP BY " + string.Join(", ", groupBy.Keys.Select(Scalar)));
+                    return "SELECT " + string.Join(", ", groupBy.Aggregates.Select((aggregate, i) => Aggregate(aggregate) + " AS " + Quote(names[i].Name))) +
+                        From(groupBy.Input.Expression, groupBy.Input.VariableName);
             }
             throw new NotSupportedException("Not translated: " + expression.ExpressionKind);
         }
