@@ -33,8 +33,7 @@ namespace CertifGalvono.ViewModel
         public ICommand ComboSelectionChangedCommand { get; private set; }
 
         /// <summary>
-        /// SetName writes a shared static, so this title replaces the one set by any other view
-        /// model.
+        /// SetName gives this view model its dialog title.
         /// </summary>
         public ParamsViewModel()
         :base()

@@ -1,24 +1,30 @@
+using System.Runtime.CompilerServices;
+
 namespace CertifGalvono.ViewModel
 {
     /// <summary>
-    /// The name is held in one static field, so every view model reports the last name set.
+    /// Each view model keeps the name set for it; one that was never named reports null.
     /// </summary>
     public static class ViewModelBaseExtension
     {
-        public static string _Name ;
+        public static readonly ConditionalWeakTable<GalaSoft.MvvmLight.ViewModelBase, string> _Name =
+            new ConditionalWeakTable<GalaSoft.MvvmLight.ViewModelBase, string>();
 
         
         /// <summary>
-        /// The receiver is ignored; the call only overwrites the shared name.
+        /// A later call replaces the name of the same view model only.
         /// </summary>
         public static void SetName(this GalaSoft.MvvmLight.ViewModelBase vmb, string str)
         {
-            _Name = str;
+            _Name.Remove(vmb);
+            _Name.Add(vmb, str);
         }
 
         public static string DisplayName(this GalaSoft.MvvmLight.ViewModelBase vmb)
         {
-            return _Name;
+            string name;
+            _Name.TryGetValue(vmb, out name);
+            return name;
         }
 
         
