@@ -158,9 +158,11 @@ namespace CertifGalvono.ViewModel
             BaseFont.IDENTITY_H, BaseFont.NOT_EMBEDDED),
           12, iTextSharp.text.Font.NORMAL);
       }
-      catch
+      catch (Exception e)
       {
-        // Used when the font file cannot be loaded.
+        // Used when the font file cannot be loaded. Helvetica has no Cyrillic, so Russian text
+        // would print blank: the user is told.
+        MessageBox.Show("Не удалось загрузить шрифт " + basefnt + ": " + e.Message);
         fnt = FontFactory.GetFont(FontFactory.HELVETICA, 8, iTextSharp.text.Font.NORMAL);
       }
       return fnt;
