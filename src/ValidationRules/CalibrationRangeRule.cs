@@ -31,13 +31,13 @@ namespace CertifGalvono.ValidationRules
 		/// </summary>
 		public override ValidationResult Validate(object value, CultureInfo cultureInfo)
 		{
-			int characterCount = 0;
+			int number = 0;
 
 			try
 			{
 				if (((string)value).Length > 0)
 				{
-					characterCount = int.Parse((String)value);
+					number = int.Parse((String)value);
 				}
 			}
 			catch (Exception e)
@@ -46,7 +46,7 @@ namespace CertifGalvono.ValidationRules
 			}
 
 			// Both bounds are inclusive: with Min 1 and Max 10, both 1 and 10 pass.
-			if ((characterCount < Min) || (characterCount > Max))
+			if ((number < Min) || (number > Max))
 			{
 				return new ValidationResult(false,
 				  "Введите число в диапозоне: " + Min + " - " + Max + ".");
