@@ -39,15 +39,14 @@ namespace CertifGalvono.ViewModel
     /// Если value == 0 , то возвращается пустая строка
     ///</summary>
     ///<param name="value">исходная целая величина</param>
-    ///<return>результиrующая строка</return>
+    ///<return>результирующая строка</return>
     string IntString(int value)
     {
-      int n = value;
       // Zero maps to an empty string so an unset number prints nothing.
-      if (n == 0)
+      if (value == 0)
         return String.Empty;
       else
-        return n.ToString();
+        return value.ToString();
     }
 
     ///<summary>
@@ -185,7 +184,6 @@ namespace CertifGalvono.ViewModel
       // Если шаблон содержит заполняемые поля
       if (af != null && af.Fields != null && af.Fields.Count > 0)
       {
-        int i = 0;
         foreach (string fld in af.Fields.Keys)
         {
           // DefineFontField returns only 0, 1 or 2, so fnt and size are always set below.
@@ -220,8 +218,6 @@ namespace CertifGalvono.ViewModel
             array[3] = new PdfNumber(array.GetAsNumber(3).FloatValue - _settings.FTop);
             array[2] = new PdfNumber(array.GetAsNumber(2).FloatValue - _settings.FLeft);
           }
-
-          i++;
         }
       }
       
@@ -317,7 +313,7 @@ namespace CertifGalvono.ViewModel
       else
         af.SetField("F8#0", _dip.F8.Day.ToString());
       // Month runs 1..12, so subtracting one indexes January as 0.
-      af.SetField("F8#1", months[_dip.F8.Month - 1].ToString());
+      af.SetField("F8#1", months[_dip.F8.Month - 1]);
       // Keeps the last two digits of the year and expects a four-digit year, so 2023 gives "23".
       af.SetField("F8#2", _dip.F8.Year.ToString().Substring(2));
 
@@ -325,14 +321,14 @@ namespace CertifGalvono.ViewModel
         af.SetField("F9#0", "0" + _dip.F9.Day.ToString());
       else
         af.SetField("F9#0", _dip.F9.Day.ToString());
-      af.SetField("F9#1", months[_dip.F9.Month - 1].ToString());
+      af.SetField("F9#1", months[_dip.F9.Month - 1]);
       af.SetField("F9#2", _dip.F9.Year.ToString().Substring(2));
       af.SetField("F10", _dip.F10);
       if (_dip.F11.Day <= 9)
         af.SetField("F11#0", "0" + _dip.F11.Day.ToString());
       else
         af.SetField("F11#0", _dip.F11.Day.ToString());
-      af.SetField("F11#1", months[_dip.F11.Month - 1].ToString());
+      af.SetField("F11#1", months[_dip.F11.Month - 1]);
       af.SetField("F11#2", _dip.F11.Year.ToString().Substring(2));
 
       // Разрушение формы
@@ -459,8 +455,7 @@ namespace CertifGalvono.ViewModel
     {
       string path_root = Directory.GetCurrentDirectory();
       string path_temp = path_root + "\\Templates\\Template.pdf";
-      string path_outp = null;
-      path_outp = path_root + "\\Templates\\Print$.pdf";
+      string path_outp = path_root + "\\Templates\\Print$.pdf";
 
       if (File.Exists(path_outp))
       {
