@@ -288,12 +288,11 @@ namespace CertifGalvono.ViewModel
             // A null selection sends nothing, so Dipl keeps its current value.
             if (dpl != null)
             {
-                CertifMessageCommunicator smct = new CertifMessageCommunicator { Dpl = dpl };
-                Messenger.Default.Send(smct);
+                Messenger.Default.Send(new CertifMessageCommunicator { Dpl = dpl });
             }
         }
         #endregion
-        #region ReceiveCertifiicate
+        #region ReceiveCertificate
 
         private void ReceiveCertificate()
         {
@@ -327,14 +326,14 @@ namespace CertifGalvono.ViewModel
         /// </summary>
         private void Print()
         {
-            DocPDF DocPDF = new DocPDF(Dipl);
-            DocPDF.Print();
+            DocPDF docPdf = new DocPDF(Dipl);
+            docPdf.Print();
         }
 
         private void Check()
         {
-            DocPDF DocPDF = new DocPDF(Dipl);
-            DocPDF.Check();
+            DocPDF docPdf = new DocPDF(Dipl);
+            docPdf.Check();
         }
 
     }
